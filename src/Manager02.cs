@@ -199,7 +199,7 @@ public class Manager02 : GameManager {
 		if (up_screen.now_up == string.Empty && use_paper == 1) {
 			use_paper = 0;
 			ItemGet ("item_paper_02",false);
-			st02_map.SetActive (false);
+			st02_map.gameObject.SetActive (false);
 		}
 	}
 
@@ -329,7 +329,7 @@ public class Manager02 : GameManager {
 			TextClose ();
 			ItemUse ("item_paper_02");
 			AudioController.Play ("paper_01");
-			st02_map.SetActive (true);
+			st02_map.gameObject.SetActive (true);
 		} else {
 			TextShow ("Common_02", 12);
 		}

@@ -33,7 +33,7 @@ public class Manager03 : GameManager
     public GameObject st03_driver;
 
     public GameObject st03_input_obj_01;
-    public St03_Input_01 st03_input_01;
+    public St04_Input st03_input_01;
     public GameObject[] st03_input_btns_01;
     public GameObject st03_input_obj_02;
 

@@ -30,7 +30,7 @@ public class Manager06 : GameManager
     public GameObject st06_box;
 
     public GameObject st06_input_obj;
-    public St06_Input st06_input;
+    public St04_Input st06_input;
 
     public GameObject[] st06_input_btns;
 

@@ -168,7 +168,7 @@ public class Manager07 : GameManager
     {
         base.TapBtnAction();
 
-        if(ui.text.text_gimmic)
+        if(!string.IsNullOrEmpty(ui.text.text_gimmic))
         {
 
         }

@@ -31,11 +31,11 @@ public class Manager08 : GameManager
     public GameObject st08_album;
     public GameObject st08_box;
     public GameObject st08_watch;
-    public St08_Input_01 st08_input_01;
+    public St07_Input st08_input_01;
     public GameObject st08_input_obj_01;
     IEnumerator invoke_check;
     public GameObject st08_input_obj_02;
-    public St08_Input_02 st08_input_02;
+    public St04_Input st08_input_02;
     public GameObject[] st08_input_btns_02;
     public GameObject end_girl;
 
@@ -201,7 +201,7 @@ public class Manager08 : GameManager
     {
         base.TapBtnAction();
 
-        if(ui.text.text_gimmic)
+        if(!string.IsNullOrEmpty(ui.text.text_gimmic))
         {
 
         }

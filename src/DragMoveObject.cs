@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Follows a pointer that was pressed on it while the pointer is held; pause_flg stops that.
+/// </summary>
+public class DragMoveObject : MonoBehaviour {
+
+	public bool pause_flg { get; set; }
+
+	private bool drag_flg;
+	private Vector3 last_pos;
+
+	void Update() {
+		Vector3 pos = Input.mousePosition;
+
+		if( Input.GetMouseButtonDown( 0 ) ) {
+			RaycastHit hit;
+			drag_flg = Physics.Raycast( Camera.main.ScreenPointToRay( pos ), out hit, Mathf.Infinity ) && hit.transform == transform;
+		} else if( !Input.GetMouseButton( 0 ) ) {
+			drag_flg = false;
+		} else if( drag_flg && !pause_flg ) {
+			transform.localPosition += pos - last_pos;
+		}
+		last_pos = pos;
+	}
+}
