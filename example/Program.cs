@@ -10,7 +10,11 @@ public static class Program {
 		for( string line; ( line = Console.ReadLine() ) != null && line.Trim() != "quit"; ) {
 			if( line.Trim() != "" ) {
 				Console.WriteLine( "> " + line.Trim() );
-				Console.WriteLine( host.Do( line ) );
+				try {
+					Console.WriteLine( host.Do( line ) );
+				} catch( Exception e ) {
+					Console.WriteLine( "error: " + e.Message );
+				}
 			}
 		}
 	}

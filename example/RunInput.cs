@@ -74,11 +74,11 @@ public class RunInput {
 					( (UnityEvent)Resolve( gm, w[1] ) ).AddListener( () => Call( gm, w[2], null ) );
 					break;
 				case "add":
-					GameObject target = (GameObject)Resolve( gm, w[1] );
+					GameObject target = Obj( Resolve( gm, w[1] ) );
 					SceneLoader.Fill( target.AddComponent( Type.GetType( w[2] ) ?? typeof( GameManager ).Assembly.GetType( w[2] ) ), target );
 					break;
 				case "button":
-					buttons[w[1]] = ( w[2] == "-" ? null : (GameObject)Resolve( gm, w[2] ), w[3], w.Length > 4 ? w[4] : null );
+					buttons[w[1]] = ( w[2] == "-" ? null : Obj( Resolve( gm, w[2] ) ), w[3], w.Length > 4 ? w[4] : null );
 					break;
 				default:
 					throw new FormatException( "unknown line: " + line );
@@ -105,18 +105,21 @@ public class RunInput {
 		return p;
 	}
 
-	// object NAME on screen N | on up NAME | on PATH [as PATH]: a tappable box, each in a place of its own.
+	// object NAME on screen N | on up NAME | on PATH [as PATH] [at X Y]: a tappable box, each in a
+	// place of its own unless it is given one.
 	void Place( GameManager gm, string[] w ) {
-		int as_at = Array.IndexOf( w, "as" );
-		GameObject go = as_at > 0 ? (GameObject)Resolve( gm, w[as_at + 1] ) : new GameObject();
+		int as_at = Array.IndexOf( w, "as" ), at = Array.IndexOf( w, "at" );
+		GameObject go = as_at > 0 ? Obj( Resolve( gm, w[as_at + 1] ) ) : new GameObject();
 		go.name = w[1];
 		go.transform.parent = w[3] == "screen" ? gm.screen.screens[int.Parse( w[4] )].transform
 			: w[3] == "up" ? gm.up_screen.objects.Find( o => o.name == w[4] ).transform
-			: ( (GameObject)Resolve( gm, w[3] ) ).transform;
+			: Obj( Resolve( gm, w[3] ) ).transform;
 		placed++;
-		go.transform.localPosition = new Vector3( 10f * placed, 0f, 0f );
+		go.transform.localPosition = at > 0 ? (Vector3)Parse( typeof( Vector3 ), w[at + 1] + "," + w[at + 2] + ",0" ) : new Vector3( 10f * placed, 0f, 0f );
 		( go.GetComponent<Collider>() ?? go.AddComponent<Collider>() ).size = new Vector3( 1f, 1f, 0f );
 	}
+
+	static GameObject Obj( object o ) => o as GameObject ?? ( (Component)o ).gameObject;
 
 	void Set( GameManager gm, string path, string value ) {
 		SetPath( gm, path, old => value );

@@ -59,7 +59,12 @@ namespace UnityEngine {
 					return c;
 				}
 			}
-			return placeholder ? AddComponent( type ) : null;
+			if( !placeholder ) {
+				return null;
+			}
+			Component made = AddComponent( type );
+			SceneLoader.Fill( made, this );
+			return made;
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent( typeof( T ) );
@@ -206,7 +211,7 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static void Log( object message ) { Console.WriteLine( message ); }
+		public static void Log( object message ) { Console.Error.WriteLine( message ); }
 	}
 
 	public static class Application {

@@ -1,0 +1,54 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StageTests : Play {
+	// Plays the stage's route from tests/routes: its run input, then its commands.
+	void Route( string scene ) {
+		Start( scene, File.ReadAllText( Path.Combine( "routes", scene + ".input" ) ) );
+		Do( File.ReadAllText( Path.Combine( "routes", scene + ".play" ) ) );
+	}
+
+	[Theory]
+	[InlineData( "Stage01", 1 )]
+	[InlineData( "Stage02", 2 )]
+	public void Stage_PlaysFromItsStartToItsClear( string scene, int num ) {
+		Route( scene );
+		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage" + num ) );
+		Assert.Equal( num, PlayerPrefs.GetInt( "LastStage" ) );
+		Assert.True( gm.ui.clear.btn_clear.activeSelf );
+	}
+
+	[Fact]
+	public void Stage00_GetUseAndClear() {
+		Start( "Stage00", @"
+text Common
+> Nothing happens.
+> ---
+> -
+> ---
+> You got a dummy.
+> ---
+> Used it.
+> ---
+upscreen item_dummy_01
+object Sc00_Clear on screen 0
+item item_dummy_01 A dummy item.
+button get - GetTest
+button use - UseTest" );
+		Do( "press get" );
+		Assert.Equal( new[]{ "item_dummy_01" }, Items );
+		Assert.Equal( "item_dummy_01", gm.up_screen.now_up );
+		Assert.Equal( "You got a dummy.", Text );
+		Do( "press back\npress use" );
+		Assert.Equal( "Nothing happens.", Text );
+		Do( "press back\npress item0\npress use" );
+		Assert.Empty( Items );
+		Assert.Equal( "Used it.", Text );
+		Do( "press back\npress back\npress back" );
+		Assert.Equal( "", gm.up_screen.now_up );
+		Do( "tap Sc00_Clear" );
+		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage0" ) );
+		Assert.True( gm.ui.clear.btn_clear.activeSelf );
+	}
+}
