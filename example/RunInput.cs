@@ -49,6 +49,18 @@ public class RunInput {
 					text = new TextEvent { event_name = w[1] };
 					gm.stage_text.Add( text );
 					break;
+				case "line":
+					TextEvent e = gm.stage_text.Find( t => t.event_name == w[1] );
+					if( e == null ) {
+						gm.stage_text.Add( e = new TextEvent { event_name = w[1] } );
+					}
+					int n = int.Parse( w[2] );
+					while( e.parameters.Count < n + 2 ) {
+						e.parameters.Add( new TextParameter() );
+					}
+					e.parameters[n] = Line( line.Substring( line.IndexOf( w[2], w[0].Length + w[1].Length + 1 ) + w[2].Length ).Trim() );
+					e.parameters[n + 1] = Line( "---" );
+					break;
 				case "item":
 					gm.item.item_setting.data.Add( new ItemData { sprite_name = w[1], text = rest } );
 					break;
@@ -73,9 +85,12 @@ public class RunInput {
 				case "wire":
 					( (UnityEvent)Resolve( gm, w[1] ) ).AddListener( () => Call( gm, w[2], null ) );
 					break;
+				case "hide":
+					Obj( Resolve( gm, w[1] ) ).SetActive( false );
+					break;
 				case "add":
 					GameObject target = Obj( Resolve( gm, w[1] ) );
-					SceneLoader.Fill( target.AddComponent( Type.GetType( w[2] ) ?? typeof( GameManager ).Assembly.GetType( w[2] ) ), target );
+					SceneLoader.Fill( target.AddComponent( TypeNamed( w[2] ) ), target );
 					break;
 				case "button":
 					buttons[w[1]] = ( w[2] == "-" ? null : Obj( Resolve( gm, w[2] ) ), w[3], w.Length > 4 ? w[4] : null );
@@ -118,6 +133,8 @@ public class RunInput {
 		go.transform.localPosition = at > 0 ? (Vector3)Parse( typeof( Vector3 ), w[at + 1] + "," + w[at + 2] + ",0" ) : new Vector3( 10f * placed, 0f, 0f );
 		( go.GetComponent<Collider>() ?? go.AddComponent<Collider>() ).size = new Vector3( 1f, 1f, 0f );
 	}
+
+	static Type TypeNamed( string name ) => typeof( GameManager ).Assembly.GetTypes().FirstOrDefault( t => t.Name == name );
 
 	static GameObject Obj( object o ) => o as GameObject ?? ( (Component)o ).gameObject;
 
@@ -176,7 +193,7 @@ public class RunInput {
 		object next;
 		if( Member( at.GetType(), name, out FieldInfo f, out PropertyInfo p ) ) {
 			next = f != null ? f.GetValue( at ) : p.GetValue( at );
-		} else if( at is GameObject go && typeof( GameManager ).Assembly.GetType( name ) is Type type ) {
+		} else if( at is GameObject go && TypeNamed( name ) is Type type ) {
 			next = go.GetComponent( type );
 		} else if( first ) {
 			next = Engine.Objects.First( o => o.name == name );

@@ -12,6 +12,10 @@ public class StageTests : Play {
 	[Theory]
 	[InlineData( "Stage01", 1 )]
 	[InlineData( "Stage02", 2 )]
+	[InlineData( "Stage03", 3 )]
+	[InlineData( "Stage04", 4 )]
+	[InlineData( "Stage05", 5 )]
+	[InlineData( "Stage06", 6 )]
 	public void Stage_PlaysFromItsStartToItsClear( string scene, int num ) {
 		Route( scene );
 		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage" + num ) );
