@@ -10,8 +10,8 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public static class SceneLoader {
-		// Long enough for every index that the scripts use (screens 0 to 11).
-		public const int array_length = 12;
+		// Long enough for every index that the scripts use (screens 0 to 13).
+		public const int array_length = 14;
 
 		// The scene's layout: blockers lie over what they block, the close-ups over the screens.
 		static readonly Dictionary<string, float> depth = new Dictionary<string, float> { ["blocker"] = -1f, ["up_screen"] = -2f };

@@ -16,11 +16,19 @@ public class StageTests : Play {
 	[InlineData( "Stage04", 4 )]
 	[InlineData( "Stage05", 5 )]
 	[InlineData( "Stage06", 6 )]
+	[InlineData( "Stage07", 7 )]
 	public void Stage_PlaysFromItsStartToItsClear( string scene, int num ) {
 		Route( scene );
 		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage" + num ) );
 		Assert.Equal( num, PlayerPrefs.GetInt( "LastStage" ) );
 		Assert.True( gm.ui.clear.btn_clear.activeSelf );
+	}
+
+	[Fact]
+	public void Stage08_PlaysToTheEnding() {
+		Route( "Stage08" );
+		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage8" ) );
+		Assert.Equal( "Ending", Engine.SceneName );
 	}
 
 	[Fact]
