@@ -32,6 +32,21 @@ public class StageTests : Play {
 	}
 
 	[Fact]
+	public void Ending_PlaysToTheResultPanel() {
+		PlayerPrefs.SetString( "use_terminal", "smartphone" );
+		Route( "Ending" );
+		EndingManager ending = (EndingManager)gm;
+		Assert.Equal( "true", PlayerPrefs.GetString( "ending_flg" ) );
+		Assert.Equal( "true", PlayerPrefs.GetString( "CheckEnding" ) );
+		Assert.Same( gm.ui.event_tap[1], gm.ui.tool.action.btn_tap.GetComponent<UI2DSprite>().sprite2D );
+		Assert.True( ending.result_thanks.activeSelf && ending.result_review.activeSelf && ending.result_sns.activeSelf && ending.btn_home.activeSelf );
+		Do( "press close-review" );
+		Assert.False( ending.result_review.activeSelf || ending.result_thanks.activeSelf || ending.result_sns.activeSelf );
+		Do( "press close-result" );
+		Assert.False( ending.result_obj.activeSelf );
+	}
+
+	[Fact]
 	public void Stage00_GetUseAndClear() {
 		Start( "Stage00", @"
 text Common
