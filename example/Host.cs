@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class Host {
 	static Host current;
@@ -17,11 +16,7 @@ public class Host {
 	public float settle = 10f;
 
 	static Host() {
-		SceneManager.sceneLoaded += ( scene, mode ) => {
-			if( current != null && gm != null ) {
-				current.input.Apply( gm );
-			}
-		};
+		SceneLoader.built += manager => current?.input.Apply( (GameManager)manager );
 	}
 
 	public Host( string input_text ) {

@@ -37,7 +37,7 @@ public class RunInput {
 	public void Apply( GameManager gm ) {
 		buttons.Clear();
 		TextEvent text = null;
-		foreach( var (scene, line) in lines.Where( l => l.scene == null || l.scene == gm.gameObject.name || l.scene == Engine.SceneName ) ) {
+		foreach( var (scene, line) in lines.Where( l => l.scene == null || l.scene == Engine.SceneName ) ) {
 			if( line.StartsWith( ">" ) ) {
 				text.parameters.Add( Line( line.Substring( 1 ).Trim() ) );
 				continue;

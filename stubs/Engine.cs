@@ -73,7 +73,6 @@ namespace UnityEngine {
 			foreach( Behaviour b in Behaviours() ) {
 				Awake( b );
 			}
-			SceneManagement.SceneManager.Loaded();
 		}
 
 		static void Destroy( GameObject go ) {

@@ -23,6 +23,10 @@ namespace UnityEngine {
 				.FirstOrDefault( t => t != null && typeof( MonoBehaviour ).IsAssignableFrom( t ) );
 		}
 
+		// Called with the scene's manager once the scene is built, before anything in it wakes: the
+		// caller lays the run's own data into it there.
+		public static event Action<MonoBehaviour> built;
+
 		internal static void Build( string scene ) {
 			if( SingletonMonoBehaviour<AudioController>.Instance == null ) {
 				GameObject audio = new GameObject( "AudioController" );
@@ -32,7 +36,9 @@ namespace UnityEngine {
 			Type type = ManagerType( scene );
 			if( type != null ) {
 				GameObject go = new GameObject( type.Name ) { placeholder = true };
-				Fill( go.AddComponent( type ), go );
+				MonoBehaviour manager = (MonoBehaviour)go.AddComponent( type );
+				Fill( manager, go );
+				built?.Invoke( manager );
 			}
 		}
 

@@ -287,21 +287,14 @@ namespace UnityEngine.SceneManagement {
 		public string name { get; internal set; }
 	}
 
-	public enum LoadSceneMode { Single }
-
 	public static class SceneManager {
-		// Called once a scene is built and awake, before its Start.
-		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
 		public static Scene GetActiveScene() => new Scene { name = Engine.scene_name };
 		public static void LoadScene( string scene_name ) { Engine.pending_scene = scene_name; }
-		internal static void Loaded() { sceneLoaded?.Invoke( GetActiveScene(), LoadSceneMode.Single ); }
 	}
 }
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0, T1>( T0 arg0, T1 arg1 );
 
 	[Serializable]
 	public class UnityEvent {
