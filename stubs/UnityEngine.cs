@@ -309,7 +309,7 @@ namespace UnityEngine.Video {
 		public double length;
 	}
 
-	// Plays frame by frame in simulated time; its time is kept within the clip.
+	// Plays frame by frame in simulated time and stops at the clip's end; its time is kept within the clip.
 	public class VideoPlayer : Behaviour {
 		double play_time;
 		public VideoClip clip;
@@ -327,6 +327,7 @@ namespace UnityEngine.Video {
 		void Update() {
 			if( isPlaying ) {
 				time += Time.deltaTime;
+				isPlaying = time < clip.length;
 			}
 		}
 	}

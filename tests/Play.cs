@@ -23,8 +23,8 @@ public abstract class Play : IDisposable {
 
 	protected static GameManager gm => SingletonMonoBehaviour<GameManager>.Instance;
 
-	protected string Start( string scene, string input = "" ) {
-		host = new Host( input );
+	protected string Start( string scene, string input = "", float settle = 10f ) {
+		host = new Host( input ) { settle = settle };
 		return host.Start( scene );
 	}
 

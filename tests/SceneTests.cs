@@ -102,7 +102,7 @@ set btn_stages[2].Collider2D.enabled false";
 
 	[Fact]
 	public void Opening_ShowsItsTextThenTheMovieAndLoadsStage01() {
-		Start( "Opening", "scene Opening\nline Opening 0 Where am I?\nupscreen TextUp" );
+		Start( "Opening", "scene Opening\nline Opening 0 Where am I?\nupscreen TextUp\nset opening_movie.clip.length 5" );
 		Assert.Equal( ( "TextUp", "Where am I?" ), ( gm.up_screen.now_up, Text ) );
 		OpeningManager opening = (OpeningManager)gm;
 		host.settle = 1f;
