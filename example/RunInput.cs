@@ -43,7 +43,8 @@ public class RunInput {
 				continue;
 			}
 			string[] w = line.Split( ' ', StringSplitOptions.RemoveEmptyEntries );
-			string rest = w.Length > 2 ? line.Substring( line.IndexOf( w[2], w[0].Length + w[1].Length + 1 ) ) : "";
+			// The line from its word k on.
+			string Rest( int k ) => line.Split( ' ', k + 1, StringSplitOptions.RemoveEmptyEntries ) is var p && p.Length > k ? p[k] : "";
 			switch( w[0] ) {
 				case "text":
 					text = new TextEvent { event_name = w[1] };
@@ -58,14 +59,14 @@ public class RunInput {
 					while( e.parameters.Count < n + 2 ) {
 						e.parameters.Add( new TextParameter() );
 					}
-					e.parameters[n] = Line( line.Substring( line.IndexOf( w[2], w[0].Length + w[1].Length + 1 ) + w[2].Length ).Trim() );
+					e.parameters[n] = Line( Rest( 3 ) );
 					e.parameters[n + 1] = Line( "---" );
 					break;
 				case "item":
-					gm.item.item_setting.data.Add( new ItemData { sprite_name = w[1], text = rest } );
+					gm.item.item_setting.data.Add( new ItemData { sprite_name = w[1], text = Rest( 2 ) } );
 					break;
 				case "screen":
-					gm.screen.location_names[int.Parse( w[1] )] = rest;
+					gm.screen.location_names[int.Parse( w[1] )] = Rest( 2 );
 					break;
 				case "upscreen":
 					GameObject up = new GameObject( w[1] );
@@ -77,7 +78,7 @@ public class RunInput {
 					Place( gm, w );
 					break;
 				case "set":
-					Set( gm, w[1], rest );
+					SetPath( gm, w[1], old => Rest( 2 ) );
 					break;
 				case "size":
 					SetPath( gm, w[1], v => { Array old = (Array)v; Array a = Array.CreateInstance( old.GetType().GetElementType(), int.Parse( w[2] ) ); Array.Copy( old, a, Math.Min( old.Length, a.Length ) ); return a; } );
@@ -137,10 +138,6 @@ public class RunInput {
 	static Type TypeNamed( string name ) => typeof( GameManager ).Assembly.GetTypes().FirstOrDefault( t => t.Name == name );
 
 	static GameObject Obj( object o ) => o as GameObject ?? ( (Component)o ).gameObject;
-
-	void Set( GameManager gm, string path, string value ) {
-		SetPath( gm, path, old => value );
-	}
 
 	static object Parse( Type type, string s ) {
 		float F( int i ) => float.Parse( s.Split( ',' )[i], CultureInfo.InvariantCulture );
