@@ -35,6 +35,7 @@ public class AdManager : MonoBehaviour {
 	public static AdManager Instance => AdExtension.Singleton<AdManager>.Instance;
 
 	public bool initialized { get; private set; }
+	// The banners and rectangles shown, by name.
 	public HashSet<string> shown { get; } = new HashSet<string>();
 
 	public void Init() { initialized = true; }

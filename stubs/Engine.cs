@@ -52,7 +52,7 @@ namespace UnityEngine {
 			frame = 0;
 			scene_name = "";
 			pending_scene = null;
-			Input.down = Input.held = Input.up = false;
+			Input.down = Input.held = false;
 		}
 
 		// Ends the old scene's objects and routines (not the kept ones) and builds the named one.
@@ -118,7 +118,7 @@ namespace UnityEngine {
 					Step( co );
 				}
 			}
-			Input.down = Input.up = false;
+			Input.down = false;
 			if( pending_scene != null ) {
 				LoadScene( pending_scene );
 			}
@@ -152,10 +152,7 @@ namespace UnityEngine {
 
 		public static void PointerMove( Vector3 pos ) { Input.mousePosition = pos; }
 
-		public static void PointerUp() {
-			Input.held = false;
-			Input.up = true;
-		}
+		public static void PointerUp() { Input.held = false; }
 
 		// The nearest object, active in the hierarchy, whose enabled collider's box holds the point.
 		internal static T HitAt<T>( float x, float y ) where T : ColliderShape =>

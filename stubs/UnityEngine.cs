@@ -95,14 +95,9 @@ namespace UnityEngine {
 	}
 
 	public class Transform : Component {
-		Transform parent_transform;
 		public Vector3 localPosition;
 		public Vector3 localEulerAngles;
-
-		public Transform parent {
-			get => parent_transform;
-			set => parent_transform = value;
-		}
+		public Transform parent { get; set; }
 
 		public Vector3 position => parent == null ? localPosition : parent.position + localPosition;
 	}
@@ -186,17 +181,15 @@ namespace UnityEngine {
 	}
 
 	public static class Input {
-		internal static bool down, held, up;
+		internal static bool down, held;
 		public static Vector3 mousePosition;
 
 		public static bool GetMouseButtonDown( int button ) => button == 0 && down;
 		public static bool GetMouseButton( int button ) => button == 0 && held;
-		public static bool GetMouseButtonUp( int button ) => button == 0 && up;
 	}
 
 	public static class Time {
 		public static float deltaTime => Engine.frame_time;
-		public static float time => (float)Engine.now;
 	}
 
 	public static class Mathf {
@@ -232,7 +225,6 @@ namespace UnityEngine {
 		public static float GetFloat( string key, float value = 0f ) => Get( key, value );
 		public static void SetString( string key, string value ) { prefs[key] = value; }
 		public static void SetInt( string key, int value ) { prefs[key] = value; }
-		public static void SetFloat( string key, float value ) { prefs[key] = value; }
 		public static bool HasKey( string key ) => prefs.ContainsKey( key );
 		public static void DeleteAll() { prefs.Clear(); }
 	}
