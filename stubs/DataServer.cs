@@ -1,7 +1,7 @@
 // Stand-in for the maker's data server: a folder on this machine, named by the setting
 // ACT_SERVER_DIR (data/server when it is not set), of plain text files.
 //   values.txt            one key=value a line: the values that ActData gives
-//   stageNN/NAME.txt      a document that the download fetches for stage NN (stage-1/ for -1)
+//   stageNN/NAME.txt      a document that the download fetches for stage NN (stage-01 for the title)
 //   posts.txt             every post received, one name=value a line
 using System;
 using System.Collections;
