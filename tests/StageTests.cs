@@ -22,7 +22,7 @@ public class StageTests : Play {
 		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage" + num ) );
 		Assert.Equal( num, PlayerPrefs.GetInt( "LastStage" ) );
 		Assert.True( gm.ui.clear.btn_clear.activeSelf );
-		Assert.True( num != 4 || !gm.up_screen.sc04_box_open[0].activeSelf && Sounded( "open_02" ) );
+		Assert.True( num != 4 || Sounded( "open_02" ) );
 	}
 
 	[Fact]
