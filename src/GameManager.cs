@@ -283,7 +283,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 
 			// スクリーン4 =====================================================================
 			case "Sc04_Box_Open":
-				Sc04_Box_Open( false );
 				break;
 
 			case "Sc04_Box_Close":

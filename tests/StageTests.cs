@@ -1,12 +1,16 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class StageTests : Play {
-	// Plays the stage's route from tests/routes: its run input, then its commands.
-	void Route( string scene ) {
+	// Plays the stage's route from tests/routes: its run input, then its commands, each followed by seen.
+	void Route( string scene, Action<string> seen = null ) {
 		Start( scene, File.ReadAllText( Path.Combine( "routes", scene + ".input" ) ) );
-		Do( File.ReadAllText( Path.Combine( "routes", scene + ".play" ) ) );
+		foreach( string command in File.ReadAllLines( Path.Combine( "routes", scene + ".play" ) ) ) {
+			Do( command );
+			seen?.Invoke( command );
+		}
 	}
 
 	[Theory]
@@ -18,11 +22,12 @@ public class StageTests : Play {
 	[InlineData( "Stage06", 6 )]
 	[InlineData( "Stage07", 7 )]
 	public void Stage_PlaysFromItsStartToItsClear( string scene, int num ) {
-		Route( scene );
+		bool box_opened = false;
+		Route( scene, c => box_opened |= c == "tap Sc04_Box_Close" && gm.up_screen.sc04_box_open[0].activeSelf );
 		Assert.Equal( "Clear", PlayerPrefs.GetString( "ClearStage" + num ) );
 		Assert.Equal( num, PlayerPrefs.GetInt( "LastStage" ) );
 		Assert.True( gm.ui.clear.btn_clear.activeSelf );
-		Assert.True( num != 4 || Sounded( "open_02" ) );
+		Assert.Equal( num == 4, box_opened );
 	}
 
 	[Fact]
