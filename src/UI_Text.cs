@@ -16,16 +16,16 @@ public class UI_Text : MonoBehaviour {
 	public string text_gimmic { get; set; } = string.Empty;
 	public TextEvent now_event { get; set; }
 
-	private IEnumerator scroll;
+	// The scroll runs on whoever starts it, so it is stopped by its number: StopScroll and each new
+	// scroll move the number on, and a scroll whose number has passed ends itself.
+	private int scroll_num;
 
 	// 字送り表示
 	public IEnumerator TextScrollShow( UILabel label, TextEvent text_event, int text_num ) {
-		StopScroll();
-		scroll = Scroll( label, text_event.parameters[text_num] );
-		return scroll;
+		return Scroll( label, text_event.parameters[text_num], ++scroll_num );
 	}
 
-	private IEnumerator Scroll( UILabel label, TextParameter line ) {
+	private IEnumerator Scroll( UILabel label, TextParameter line, int num ) {
 		text_completed = false;
 		text_gimmic = line.gimmic;
 		label.text = string.Empty;
@@ -33,6 +33,9 @@ public class UI_Text : MonoBehaviour {
 		foreach( char c in line.text ) {
 			label.text += c;
 			yield return new WaitForSeconds( scroll_time );
+			if( num != scroll_num ) {
+				yield break;
+			}
 		}
 		text_completed = true;
 	}
@@ -48,9 +51,6 @@ public class UI_Text : MonoBehaviour {
 
 	// 字送り停止
 	public void StopScroll() {
-		if( scroll != null ) {
-			StopCoroutine( scroll );
-			scroll = null;
-		}
+		scroll_num++;
 	}
 }

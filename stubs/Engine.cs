@@ -167,9 +167,10 @@ namespace UnityEngine {
 			return co;
 		}
 
-		// Stops the routine started with that enumerator, what it waits for, and what waits for it.
-		internal static void StopCoroutine( IEnumerator routine ) {
-			for( Coroutine co = routines.Find( r => r.routine == routine ); co != null; co = co.waiting_for ) {
+		// Stops the routine that this behaviour started with that enumerator (as in Unity, a routine
+		// that another behaviour runs is left alone), what it waits for, and what waits for it.
+		internal static void StopCoroutine( MonoBehaviour owner, IEnumerator routine ) {
+			for( Coroutine co = routines.Find( r => r.owner == owner && r.routine == routine ); co != null; co = co.waiting_for ) {
 				co.done = true;
 			}
 			for( bool again = true; again; ) {

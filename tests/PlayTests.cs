@@ -89,6 +89,7 @@ button get - GetTest";
 		Assert.InRange( gm.ui.text.text_labels.text.Length, 1, 11 );
 		Assert.True( gm.up_screen.blocker.activeSelf && Shown( gm.ui.tool.action.btn_tap ) );
 		Do( "press tap" );
+		Engine.Run( 1f );
 		Assert.Equal( ( "Hello there.", 0 ), ( Text, gm.text_pointer ) );
 		Do( "press tap" );
 		Engine.Run( 2f );
