@@ -38,7 +38,28 @@ namespace UnityEngine {
 				GameObject go = new GameObject( type.Name ) { placeholder = true };
 				MonoBehaviour manager = (MonoBehaviour)go.AddComponent( type );
 				Fill( manager, go );
+				if( manager is GameManager gm ) {
+					Lay( gm );
+				}
 				built?.Invoke( manager );
+			}
+		}
+
+		// As a scene holds them: the move and action buttons and the item boxes on the bottom bar,
+		// the menu, hint, clear and joint panels closed, the hint panel on its first tab.
+		static void Lay( GameManager gm ) {
+			Transform bar = gm.ui.tool.bottom.obj.transform;
+			gm.ui.tool.move.obj.transform.parent = bar;
+			gm.ui.tool.action.obj.transform.parent = bar;
+			foreach( UISprite box in gm.item.item_sprite ) {
+				box.transform.parent = bar;
+			}
+			foreach( GameObject panel in new[]{ gm.ui.menu.obj, gm.ui.hint.obj, gm.ui.clear.obj, gm.ui.joint.obj, gm.ui.hint.movie_window } ) {
+				panel.SetActive( false );
+			}
+			for( int i = 1; i < gm.ui.hint.hint_tab.Length; i++ ) {
+				gm.ui.hint.hint_tab[i].SetActive( false );
+				gm.ui.hint.hint_view[i].SetActive( false );
 			}
 		}
 

@@ -29,6 +29,7 @@ public class HintTests : Play {
 		Do( "press hint" );
 		Assert.True( Shown( hint.obj ) && Ad( "上段レクタングル" ) && !Ad( "下段バナー" ) );
 		Assert.True( gm.screen.blocker.activeSelf && gm.up_screen.blocker.activeSelf );
+		Assert.True( Shown( hint.hint_view[0] ) && !Shown( hint.hint_view[1] ) && !Shown( hint.hint_view[2] ) && !Shown( hint.movie_window ) );
 		Do( "press tab0" );
 		Assert.True( Shown( hint.hint_view[0] ) && !Shown( hint.movie_window ) );
 		Do( "press tab2" );

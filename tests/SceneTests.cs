@@ -17,6 +17,7 @@ public class SceneTests : Play {
 		Clear( "Stage03" );
 		Assert.Equal( ( "", "" ), ( AudioController.Instance.music, gm.up_screen.now_up ) );
 		Assert.True( gm.screen.blocker.activeSelf && !gm.ui.tool.bottom.obj.activeSelf );
+		Assert.False( Shown( gm.ui.tool.move.btn_center ) || Shown( gm.ui.tool.action.obj ) );
 		Assert.False( Ad( "上段バナー" ) || Ad( "下段バナー" ) || Ad( "下段バナーUP" ) );
 		Assert.Contains( "clearstage=3", File.ReadAllLines( Path.Combine( server, "posts.txt" ) ) );
 		Assert.Equal( ( "Clear", 3 ), ( PlayerPrefs.GetString( "ClearStage3" ), PlayerPrefs.GetInt( "LastStage" ) ) );
@@ -104,6 +105,7 @@ set btn_stages[2].Collider2D.enabled false";
 	public void Opening_ShowsItsTextThenTheMovieAndLoadsStage01() {
 		Start( "Opening", "scene Opening\nline Opening 0 Where am I?\nupscreen TextUp\nset opening_movie.clip.length 5" );
 		Assert.Equal( ( "TextUp", "Where am I?" ), ( gm.up_screen.now_up, Text ) );
+		Assert.False( Shown( gm.ui.menu.obj ) || Shown( gm.ui.hint.obj ) || Shown( gm.ui.clear.obj ) || Shown( gm.ui.joint.obj ) );
 		OpeningManager opening = (OpeningManager)gm;
 		host.settle = 1f;
 		Do( "press back" );
