@@ -6,11 +6,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Video;
 
 public class Host {
 	static Host current;
 	readonly RunInput input;
-	int heard;
+	int heard, ads_seen;
 
 	// How long the frames run after a command while the scene's routines go on.
 	public float settle = 10f;
@@ -28,7 +29,8 @@ public class Host {
 	public string Start( string scene ) {
 		current = this;
 		Engine.Reset();
-		heard = 0;
+		heard = ads_seen = 0;
+		input.SetPrefs();
 		Engine.LoadScene( scene );
 		Engine.Settle( settle );
 		return State();
@@ -56,8 +58,11 @@ public class Host {
 			case "resume":
 				Engine.SendPause( false );
 				break;
+			case "settle":
+				settle = Number( w[1] );
+				return State();
 			default:
-				return "commands: tap NAME | press BUTTON [N] | drag NAME DX DY | wait SECONDS | pause | resume | quit";
+				return "commands: tap NAME | press BUTTON [ARG] | drag NAME DX DY | wait SECONDS | settle SECONDS | pause | resume | quit";
 		}
 		Engine.Settle( settle );
 		return ( said == null ? "" : said + "\n" ) + State();
@@ -147,7 +152,7 @@ public class Host {
 	}
 
 	// Shown: active in the hierarchy, and taking taps if it has a collider.
-	static bool Shown( GameObject go ) => go != null && go.activeInHierarchy && go.GetComponent<Collider2D>().enabled;
+	static bool Shown( GameObject go ) => go != null && go.activeInHierarchy && ( go.GetComponent<Collider2D>() is var c && ( c == null || c.enabled ) );
 
 	static string Press( string name, string arg ) {
 		var button = Buttons().FirstOrDefault( b => b.name == name && Shown( b.shown ) );
@@ -169,10 +174,21 @@ public class Host {
 			lines.Add( "items    " + string.Join( " ", ( item.box_state ?? new string[0] ).Where( s => s != "" )
 				.Select( s => item.item_state.StartsWith( s ) ? "[" + s + "]" : s ) ) );
 			lines.Add( "buttons  " + string.Join( " ", Buttons().Where( b => Shown( b.shown ) ).Select( b => b.name ).Distinct() ) );
+			UI_Hint hint = gm.ui.hint;
+			if( hint.obj.activeInHierarchy ) {
+				int tab = Array.FindIndex( hint.hint_view, v => v.activeInHierarchy );
+				lines.Add( "hint     " + ( tab < 0 ? "" : hint.hint_label[tab].text.TrimEnd() ) );
+			}
+			UI2DSprite top = gm.ui.tool.top.obj.GetComponent<UI2DSprite>(), bottom = gm.ui.tool.bottom.obj.GetComponent<UI2DSprite>();
+			lines.Add( $"layout   top {top.topAnchor.absolute} {top.bottomAnchor.absolute}, bottom {bottom.topAnchor.absolute} {bottom.bottomAnchor.absolute}" );
 		}
-		lines.Add( "ads      " + string.Join( " ", AdManager.Instance.shown ) );
+		List<string> interstitials = AdInterstitial.Instance.shown;
+		lines.Add( "ads      " + string.Join( " ", AdManager.Instance.shown.Concat( interstitials.Skip( ads_seen ) ) ) );
+		ads_seen = interstitials.Count;
+		lines.Add( "movie    " + string.Join( ", ", UnityEngine.Object.FindObjectsOfType<VideoPlayer>().Where( v => v.played )
+			.Select( v => v.name + " " + v.time.ToString( "0.00", CultureInfo.InvariantCulture ) + ( v.isPlaying ? " playing" : " paused" ) ) ) );
 		List<string> started = AudioController.Instance.started;
-		lines.Add( "music    " + AudioController.Instance.music );
+		lines.Add( "music    " + AudioController.Instance.music + ( AudioController.Instance.paused ? " (paused)" : "" ) );
 		lines.Add( "sounds   " + string.Join( " ", started.Skip( heard ) ) );
 		heard = started.Count;
 		return string.Join( "\n", lines );

@@ -34,6 +34,19 @@ public class RunInput {
 	// they call and its argument.
 	public IReadOnlyDictionary<string, (GameObject panel, string method, string arg)> Buttons => buttons;
 
+	// pref KEY VALUE, wherever it stands: what the device or earlier play holds, set before the
+	// first scene wakes (a whole number as an int, else a string).
+	public void SetPrefs() {
+		foreach( var (scene, line) in lines.Where( l => l.line.StartsWith( "pref " ) ) ) {
+			string[] w = line.Split( ' ', 3, StringSplitOptions.RemoveEmptyEntries );
+			if( int.TryParse( w[2], out int n ) ) {
+				PlayerPrefs.SetInt( w[1], n );
+			} else {
+				PlayerPrefs.SetString( w[1], w[2] );
+			}
+		}
+	}
+
 	public void Apply( GameManager gm ) {
 		buttons.Clear();
 		TextEvent text = null;
@@ -92,6 +105,8 @@ public class RunInput {
 				case "add":
 					GameObject target = Obj( Resolve( gm, w[1] ) );
 					SceneLoader.Fill( target.AddComponent( TypeNamed( w[2] ) ), target );
+					break;
+				case "pref":
 					break;
 				case "button":
 					buttons[w[1]] = ( w[2] == "-" ? null : Obj( Resolve( gm, w[2] ) ), w[3], w.Length > 4 ? w[4] : null );
@@ -213,14 +228,14 @@ public class RunInput {
 		return f != null || p != null;
 	}
 
-	// Calls METHOD or PATH.METHOD from the scene's manager, with an int or a string argument.
+	// Calls METHOD or PATH.METHOD from the scene's manager, with an argument of its parameter's type.
 	public static void Call( GameManager gm, string path, string arg ) {
 		int dot = path.LastIndexOf( '.' );
 		object target = dot < 0 ? gm : Resolve( gm, path.Substring( 0, dot ) );
 		string name = path.Substring( dot + 1 );
 		MethodInfo m = target.GetType().GetMethods( Any ).First( x => x.Name == name && x.GetParameters().Length == ( arg == null ? 0 : 1 ) );
-		object[] args = arg == null ? null : new object[]{ m.GetParameters()[0].ParameterType == typeof( int ) ? int.Parse( arg )
-			: m.GetParameters()[0].ParameterType == typeof( GameObject ) ? Resolve( gm, arg ) : arg };
+		Type type = m.GetParameters().FirstOrDefault()?.ParameterType;
+		object[] args = arg == null ? null : new object[]{ type == typeof( GameObject ) ? Resolve( gm, arg ) : Parse( type, arg ) };
 		try {
 			object result = m.Invoke( target, args );
 			if( result is IEnumerator routine ) {

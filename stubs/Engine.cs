@@ -41,6 +41,8 @@ namespace UnityEngine {
 		internal static Object FindObjectOfType( Type type ) =>
 			Objects.SelectMany( o => o.components ).FirstOrDefault( c => type.IsInstanceOfType( c ) );
 
+		internal static T[] Components<T>() => Objects.Where( o => o.activeInHierarchy ).SelectMany( o => o.components ).OfType<T>().ToArray();
+
 		// Ends every object and routine, the kept ones too, and starts the clock again.
 		public static void Reset() {
 			foreach( GameObject go in objects ) {

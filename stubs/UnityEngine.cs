@@ -27,6 +27,8 @@ namespace UnityEngine {
 		public override string ToString() => name;
 
 		public static Object FindObjectOfType( Type type ) => Engine.FindObjectOfType( type );
+		// As in Unity, the components on active objects only.
+		public static T[] FindObjectsOfType<T>() where T : Component => Engine.Components<T>();
 		public static void DontDestroyOnLoad( Object target ) => Engine.KeepOnLoad( target );
 	}
 
@@ -306,13 +308,15 @@ namespace UnityEngine.Video {
 		double play_time;
 		public VideoClip clip;
 		public bool isPlaying { get; private set; }
+		// Whether Play was ever called, for the host to show.
+		public bool played { get; private set; }
 
 		public double time {
 			get => play_time;
 			set => play_time = Math.Clamp( value, 0, clip == null ? 0 : clip.length );
 		}
 
-		public void Play() { isPlaying = true; }
+		public void Play() { isPlaying = played = true; }
 		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; time = 0; }
 
