@@ -46,16 +46,25 @@ namespace UnityEngine {
 		}
 
 		// As a scene holds them: the move and action buttons and the item boxes on the bottom bar,
-		// the menu, hint, clear and joint panels closed, the hint panel on its first tab.
+		// the bars, the button groups and the menu, hint, clear and joint panels closed, the hint
+		// panel on its first tab; on the stage select, the buttons of stages 1 to 8 named after
+		// their scenes, those past stage 1 locked.
 		static void Lay( GameManager gm ) {
-			Transform bar = gm.ui.tool.bottom.obj.transform;
-			gm.ui.tool.move.obj.transform.parent = bar;
-			gm.ui.tool.action.obj.transform.parent = bar;
+			UI_Toolbar tool = gm.ui.tool;
+			Transform bar = tool.bottom.obj.transform;
+			tool.move.obj.transform.parent = bar;
+			tool.action.obj.transform.parent = bar;
 			foreach( UISprite box in gm.item.item_sprite ) {
 				box.transform.parent = bar;
 			}
-			foreach( GameObject panel in new[]{ gm.ui.menu.obj, gm.ui.hint.obj, gm.ui.clear.obj, gm.ui.joint.obj, gm.ui.hint.movie_window } ) {
+			foreach( GameObject panel in new[]{ tool.top.obj, tool.bottom.obj, tool.move.obj, tool.action.obj, gm.ui.menu.obj, gm.ui.hint.obj, gm.ui.clear.obj, gm.ui.joint.obj, gm.ui.hint.movie_window } ) {
 				panel.SetActive( false );
+			}
+			if( gm is SelectManager select ) {
+				for( int i = 0; i < 8; i++ ) {
+					select.btn_stages[i].name = "BtnStage" + ( i + 1 ).ToString( "00" );
+					select.btn_stages[i].GetComponent<Collider2D>().enabled = i == 0;
+				}
 			}
 			for( int i = 1; i < gm.ui.hint.hint_tab.Length; i++ ) {
 				gm.ui.hint.hint_tab[i].SetActive( false );

@@ -59,17 +59,12 @@ public class SceneTests : Play {
 		Assert.Equal( "Stage04", Engine.SceneName );
 	}
 
-	const string select = @"
-scene Select
-set btn_stages[1].name BtnStage02
-set btn_stages[2].name BtnStage03
-set btn_stages[1].Collider2D.enabled false
-set btn_stages[2].Collider2D.enabled false";
-
 	[Fact]
 	public void Select_OpensStagesAfterClearedOnesAndLoadsOne() {
+		Start( "Select" );
+		Assert.Contains( "(stage2 is not shown)", host.Do( "press stage2" ) );
 		PlayerPrefs.SetString( "ClearStage1", "Clear" );
-		Start( "Select", select );
+		Start( "Select" );
 		SelectManager sm = (SelectManager)gm;
 		Assert.Contains( "stage_select", AdInterstitial.Instance.shown );
 		Assert.Equal( Color.white, sm.btn_num[1].GetComponent<UILabel>().color );
@@ -82,7 +77,7 @@ set btn_stages[2].Collider2D.enabled false";
 	public void Select_LocksItsButtonsAndShowsTheAdAtItsRate() {
 		PlayerPrefs.SetInt( "stselect_showrate", 0 );
 		PlayerPrefs.SetString( "ClearStage1", "Clear" );
-		Start( "Select", select );
+		Start( "Select" );
 		SelectManager sm = (SelectManager)gm;
 		Assert.DoesNotContain( "stage_select", AdInterstitial.Instance.shown );
 		sm.BtnStage( sm.btn_stages[1] );
@@ -90,14 +85,14 @@ set btn_stages[2].Collider2D.enabled false";
 	}
 
 	[Theory]
-	[InlineData( "start", "Opening" )]
-	[InlineData( "select", "Select" )]
-	[InlineData( "omake", "Mini" )]
-	public void Title_StartsToItsFirstScreenAndMovesOn( string button, string next ) {
+	[InlineData( "press start", "Opening" )]
+	[InlineData( "press select\npress stage1", "Stage01" )]
+	[InlineData( "press omake", "Mini" )]
+	public void Title_StartsToItsFirstScreenAndMovesOn( string presses, string next ) {
 		Start( "Title", "screen 0 Title" );
 		Assert.Equal( ( -1, 0, "Title" ), ( gm.stage_num, gm.screen.now_screen, gm.ui.tool.top.location_label.text ) );
 		Assert.False( Shown( gm.ui.menu.obj ) || Shown( gm.ui.hint.obj ) || Shown( gm.ui.joint.obj ) );
-		Do( "press " + button );
+		Do( presses );
 		Assert.Equal( next, Engine.SceneName );
 	}
 
