@@ -369,8 +369,9 @@ public class Manager03 : GameManager
     //ドライバー使用(2)
     public void UseDriver02()
     {
-        // With the driver held this always starts ScrewRemove02.
-        if (item.item_state.Contains("item_driver_01"))//アイテム保有確認
+        // Needs both the driver and the screw still showing, so ScrewRemove02 runs at most once.
+        if (item.item_state.Contains("item_driver_01")
+            && up_screen.sc02_screw.activeSelf)//アイテム保有確認
         {
             //45.ボルトを外すイベント
             StartCoroutine(ScrewRemove02());

@@ -226,7 +226,7 @@ public class Manager05 : GameManager
 
         // A bag laid down but not yet dug under goes back into the inventory, and its trigger is
         // enabled again so it can be placed once more.
-        if (st05_use_bag.GetComponent<SpriteRenderer>().enabled)
+        if (st05_use_bag.GetComponent<SpriteRenderer>().enabled && !st05_hole[0].activeSelf)
         {
             st05_use_bag.GetComponent<SpriteRenderer>().enabled = false;
             st05_use_bag.GetComponent<Collider>().enabled = true;

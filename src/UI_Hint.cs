@@ -26,7 +26,13 @@ public class UI_Hint : MonoBehaviour {
 		// up again.
 		ResetHintFlag ();
 		AdInterstitial.Instance.MovieDispose();
+		AdInterstitial.OnMovieEvent -= MovieAdsEvents;
 		AdInterstitial.OnMovieEvent += MovieAdsEvents;
+	}
+
+	// パネル破棄時に広告イベントを解除
+	void OnDestroy() {
+		AdInterstitial.OnMovieEvent -= MovieAdsEvents;
 	}
 
 	// ヒントに表示する文章設定

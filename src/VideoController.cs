@@ -54,9 +54,10 @@ public class VideoController : MonoBehaviour
         }
         if (isplaying)
         {
-            // Uses exact equality with 0 or the clip length to detect an end, then resets to stop
-            // at speed 1; a time that steps past these exact values is not caught here.
-            if (unity_video.time == 0 || unity_video.time == unity_video.clip.length)
+            // Stepping back ends at 0, any other mode at the clip length (or past it); either end
+            // resets to stop at speed 1.
+            bool backward = play_mode == "back" || play_mode == "reverse";
+            if (backward ? unity_video.time <= 0 : unity_video.time >= unity_video.clip.length)
             {
                 isplaying = false;
                 play_mode = "stop";

@@ -2,7 +2,6 @@
 // is shown: each keeps what it was asked to show, for the host and the tests to read. Ads are on, no
 // removal was bought, and no movie is loaded unless a test sets IsMovie; a shown movie ends with its
 // FINISH event a frame later. The ad objects live on across scene loads.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -76,11 +75,6 @@ public class AdInterstitial : MonoBehaviour {
 	IEnumerator MovieEnd() {
 		yield return null;
 		IsMovie = false;
-		// Listeners whose objects went with an earlier scene are passed over.
-		foreach( MovieEventHandler handler in OnMovieEvent?.GetInvocationList() ?? Array.Empty<Delegate>() ) {
-			if( !( handler.Target is UnityEngine.Object o ) || o ) {
-				handler( "movie", MovieState.FINISH, null );
-			}
-		}
+		OnMovieEvent?.Invoke( "movie", MovieState.FINISH, null );
 	}
 }

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's player loop: the scene's objects, Awake, Start, Update and
-// FixedUpdate, the routines, simulated time, the pointer and scene loading. The console host
-// (example/) and the tests drive it; it is not Unity's code.
+// Stand-in for the Unity engine's player loop: the scene's objects, Awake, Start, Update,
+// FixedUpdate and OnDestroy, the routines, simulated time, the pointer and scene loading. The
+// console host (example/) and the tests drive it; it is not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,7 +77,11 @@ namespace UnityEngine {
 			}
 		}
 
+		// As in Unity, OnDestroy runs for the behaviours that woke.
 		static void Destroy( GameObject go ) {
+			foreach( Behaviour b in go.components.OfType<Behaviour>().Where( b => b.awoken && !b.destroyed ).ToArray() ) {
+				Call( b, "OnDestroy" );
+			}
 			go.destroyed = true;
 			foreach( Component c in go.components ) {
 				c.destroyed = true;

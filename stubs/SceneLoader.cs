@@ -73,7 +73,12 @@ namespace UnityEngine {
 		}
 
 		// Fills the serialized fields of a component, or of a [Serializable] value, that are still empty.
+		// A UI part (UI_Hint, UI_Menu ...) stays open over its panel, obj, which holds its other objects.
 		public static void Fill( object target, GameObject owner, int level = 0 ) {
+			if( target is Component && target.GetType().GetField( "obj" ) is FieldInfo panel && panel.FieldType == typeof( GameObject ) && !( (Object)panel.GetValue( target ) ) ) {
+				owner = Placeholder( "obj", owner );
+				panel.SetValue( target, owner );
+			}
 			for( Type t = target.GetType(); t != null && t != typeof( MonoBehaviour ) && t != typeof( object ); t = t.BaseType ) {
 				foreach( FieldInfo f in t.GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) ) {
 					bool serialized = ( f.IsPublic || f.IsDefined( typeof( SerializeField ) ) ) && !f.IsInitOnly;

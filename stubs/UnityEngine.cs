@@ -32,6 +32,11 @@ namespace UnityEngine {
 		public static void DontDestroyOnLoad( Object target ) => Engine.KeepOnLoad( target );
 	}
 
+	// As in Unity, thrown when a destroyed object is used.
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException( string message ) : base( message ) { }
+	}
+
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		// A placeholder stands for an object of a scene that is not here: it gives any component asked of it.
@@ -51,7 +56,12 @@ namespace UnityEngine {
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && ( transform.parent == null || transform.parent.gameObject.activeInHierarchy );
-		public void SetActive( bool value ) { active = value; }
+		public void SetActive( bool value ) {
+			if( destroyed ) {
+				throw new MissingReferenceException( "The object " + name + " has been destroyed." );
+			}
+			active = value;
+		}
 
 		public T GetComponent<T>() where T : Component => (T)GetComponent( typeof( T ) );
 

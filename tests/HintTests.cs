@@ -44,7 +44,8 @@ public class HintTests : Play {
 	[Fact]
 	public void Answer_OpensAfterTheMovieEnds() {
 		StartWithHints();
-		Do( "press hint\npress tab1" );
+		// The first scene's panel is gone with the retry; only the new one takes the movie's end.
+		Do( "press menu\npress retry\npress hint\npress tab1" );
 		AdInterstitial.IsMovie = true;
 		host.Do( "press ads" );
 		Assert.Contains( "movie", AdInterstitial.Instance.shown );

@@ -68,6 +68,8 @@ public class PartsTests : Play {
 		Engine.Frame();
 		Assert.Equal( 0, player.time );
 		video.Play();
+		Engine.Frame();
+		Assert.Equal( "play", Mode() );
 		Engine.Run( 1f );
 		Assert.InRange( player.time, 0.9, 1.1 );
 		Engine.Run( 2f );
