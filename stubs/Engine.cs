@@ -79,7 +79,7 @@ namespace UnityEngine {
 
 		// As in Unity, OnDestroy runs for the behaviours that woke.
 		static void Destroy( GameObject go ) {
-			foreach( Behaviour b in go.components.OfType<Behaviour>().Where( b => b.awoken && !b.destroyed ).ToArray() ) {
+			foreach( Behaviour b in go.components.OfType<Behaviour>().Where( b => b.awoken ) ) {
 				Call( b, "OnDestroy" );
 			}
 			go.destroyed = true;
