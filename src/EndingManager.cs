@@ -42,11 +42,6 @@ public class EndingManager : GameManager {
     public GameObject       btn_home;
     public GameObject       result_review;
     public GameObject       result_sns;
-    /// <summary>
-    /// Declared static, so any contents would be shared by every instance and outlive a scene
-    /// reload.
-    /// </summary>
-    private static Dictionary<string, int> pg;
 
     protected override void Awake() {
         base.Awake();

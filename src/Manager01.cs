@@ -35,7 +35,6 @@ public class Manager01 : GameManager
     public St01_Input st01_input;
     public GameObject st01_input_obj;
     IEnumerator invoke_check;
-    static Dictionary<string, int> pi;
 
     protected override void Awake()
     {

@@ -40,7 +40,6 @@ public class Manager03 : GameManager
     /// <summary>
     /// Declared but never read or written in this class.
     /// </summary>
-    static Dictionary<string, int> pm;
 
     protected override void Awake()
     {
