@@ -24,7 +24,7 @@ public class Host {
 		input = new RunInput( input_text );
 	}
 
-	static GameManager gm => SingletonMonoBehaviour<GameManager>.Instance;
+	static GameManager gm => GameManager.Instance;
 
 	public string Start( string scene ) {
 		current = this;

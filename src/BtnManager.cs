@@ -11,7 +11,7 @@ public class BtnManager : MonoBehaviour {
 	public bool system_limiter { get; set; }
 
 	private GameManager gm {
-		get { return SingletonMonoBehaviour<GameManager>.Instance; }
+		get { return GameManager.Instance; }
 	}
 
 	// 全ボタンのリミッター

@@ -11,8 +11,8 @@ public class UI_Clear : MonoBehaviour {
 	public GameObject btn_clear;
 
 	public void Init() {
-		int st_num_10 = (SingletonMonoBehaviour<GameManager>.Instance.stage_num / 10) % 10;
-		int st_num_01 = SingletonMonoBehaviour<GameManager>.Instance.stage_num % 10;
+		int st_num_10 = (GameManager.Instance.stage_num / 10) % 10;
+		int st_num_01 = GameManager.Instance.stage_num % 10;
 
 		// BaseAlpha
 		bases.GetComponent<UI2DSprite>().color = new Color (0f, 0f, 0f, 0f);
@@ -68,15 +68,15 @@ public class UI_Clear : MonoBehaviour {
 	public void StageSave() {
 		// One key per stage, e.g. stage 12 stores ClearStage12 = "Clear"; LastStage is overwritten
 		// on every clear.
-		string key = "ClearStage" + SingletonMonoBehaviour<GameManager>.Instance.stage_num;
+		string key = "ClearStage" + GameManager.Instance.stage_num;
 		PlayerPrefs.SetString (key, "Clear");
-		PlayerPrefs.SetInt ("LastStage", SingletonMonoBehaviour<GameManager>.Instance.stage_num);
+		PlayerPrefs.SetInt ("LastStage", GameManager.Instance.stage_num);
 	}
 
 	// 統計データ送信
 	public IEnumerator ServerSend() {
 		// Post作成
-		ActTransmission.PostData clearstage = new ActTransmission.PostData("clearstage", SingletonMonoBehaviour<GameManager>.Instance.stage_num);
+		ActTransmission.PostData clearstage = new ActTransmission.PostData("clearstage", GameManager.Instance.stage_num);
 		yield return StartCoroutine(ActTransmission.DataTransmission.LogToServer (new ActTransmission.PostData[] { clearstage }));
 
 		yield return null;

@@ -63,7 +63,7 @@ public class UI_Hint : MonoBehaviour {
 		movie_window.SetActive (false);
 		// Tab 0 never needs the ad. Any other tab shows the movie prompt instead while the stage
 		// is still locked.
-		if (tab_num == 0 || PlayerPrefs.GetString ("Hint" + SingletonMonoBehaviour<GameManager>.Instance.stage_num, "lock") == "unlock") {
+		if (tab_num == 0 || PlayerPrefs.GetString ("Hint" + GameManager.Instance.stage_num, "lock") == "unlock") {
 			hint_view[tab_num].SetActive(true);
 			if (!OnceMolding [tab_num]) {
 				OnceMolding [tab_num] = true;
@@ -80,13 +80,13 @@ public class UI_Hint : MonoBehaviour {
 		if (AdInterstitial.IsMovie) {
 			if (Act.ActData.GetInt ("hint_mode") == 0) {
 				MovieAds ();
-				if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+				if (AudioController.Instance != null) {
 					AudioController.PauseAll (1f);
 				}
 			} else {
 				MovieAds ();
 				AnswerActive ();
-				if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+				if (AudioController.Instance != null) {
 					AudioController.PauseAll (1f);
 				}
 			}
@@ -132,7 +132,7 @@ public class UI_Hint : MonoBehaviour {
 				AdInterstitial.IsExclusion = true;
 			} else {
 				AnswerActive ();
-				if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+				if (AudioController.Instance != null) {
 					AudioController.UnpauseAll (0f);
 				}
 			}
@@ -145,12 +145,12 @@ public class UI_Hint : MonoBehaviour {
 		// audio paused in HintAds.
 		if (state == MovieState.FINISH) {
 			AnswerActive ();
-			if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+			if (AudioController.Instance != null) {
 				AudioController.UnpauseAll (1f);
 			}
 		} else if (state == MovieState.CLOSE) {
 			AnswerActive ();
-			if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+			if (AudioController.Instance != null) {
 				AudioController.UnpauseAll (1f);
 			}
 		}
@@ -158,7 +158,7 @@ public class UI_Hint : MonoBehaviour {
 
 	// アンサータブに切り替え
 	void AnswerActive() {
-		PlayerPrefs.SetString ("Hint" + SingletonMonoBehaviour<GameManager>.Instance.stage_num, "unlock");
+		PlayerPrefs.SetString ("Hint" + GameManager.Instance.stage_num, "unlock");
 		for (int i = 0; i < hint_tab.Length; i++) {
 			hint_view [i].SetActive (false);
 		}
@@ -175,7 +175,7 @@ public class UI_Hint : MonoBehaviour {
 	// ヒント表示状態リセット
 	void ResetHintFlag() {
 		for (int i = 0; i < 8; ++i) {
-			PlayerPrefs.SetString ("Hint" + SingletonMonoBehaviour<GameManager>.Instance.stage_num, "lock");
+			PlayerPrefs.SetString ("Hint" + GameManager.Instance.stage_num, "lock");
 		}
 	}
 }

@@ -69,7 +69,7 @@ public class UI_Toolbar : MonoBehaviour {
         UI2DSprite ba = action.obj.GetComponent<UI2DSprite>();
 
         //タイトル画面の場合はタイトルスタートの位置へ
-        if(SingletonMonoBehaviour<GameManager>.Instance.stage_num == -1)
+        if(GameManager.Instance.stage_num == -1)
         {
             t.topAnchor.absolute = 0;
             t.bottomAnchor.absolute = -192;
@@ -163,7 +163,7 @@ public class UI_Toolbar : MonoBehaviour {
                 move.btn_left.SetActive(true);
                 // On screen 4 the right button appears only past stage 2 or on the title. Screen 8
                 // likewise needs a stage past 7.
-                if (SingletonMonoBehaviour<GameManager>.Instance.stage_num > 2 || SingletonMonoBehaviour<GameManager>.Instance.stage_num == -1) {
+                if (GameManager.Instance.stage_num > 2 || GameManager.Instance.stage_num == -1) {
                     move.btn_right.SetActive(true);
                 }
                 break;
@@ -179,7 +179,7 @@ public class UI_Toolbar : MonoBehaviour {
                 break;
             case 8:
                 move.btn_left.SetActive(true);
-                if (SingletonMonoBehaviour<GameManager>.Instance.stage_num > 7 || SingletonMonoBehaviour<GameManager>.Instance.stage_num == -1) {
+                if (GameManager.Instance.stage_num > 7 || GameManager.Instance.stage_num == -1) {
                     move.btn_right.SetActive(true);
                 }
                 break;

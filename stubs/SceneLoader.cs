@@ -28,7 +28,7 @@ namespace UnityEngine {
 		public static event Action<MonoBehaviour> built;
 
 		internal static void Build( string scene ) {
-			if( SingletonMonoBehaviour<AudioController>.Instance == null ) {
+			if( AudioController.Instance == null ) {
 				GameObject audio = new GameObject( "AudioController" );
 				audio.AddComponent<AudioController>();
 				Object.DontDestroyOnLoad( audio );

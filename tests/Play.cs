@@ -21,7 +21,7 @@ public abstract class Play : IDisposable {
 
 	public void Dispose() { Directory.Delete( server, true ); }
 
-	protected static GameManager gm => SingletonMonoBehaviour<GameManager>.Instance;
+	protected static GameManager gm => GameManager.Instance;
 
 	protected string Start( string scene, string input = "", float settle = 10f ) {
 		host = new Host( input ) { settle = settle };
