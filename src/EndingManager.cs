@@ -99,11 +99,11 @@ public class EndingManager : GameManager {
     }
     protected override void Gimmic(Transform obj3d = null, Transform obj2d = null) {
         base.Gimmic(obj3d, obj2d);
-        string str = string.Empty;
-        string str2 = string.Empty;
+        string name_3d = string.Empty;
+        string name_2d = string.Empty;
         if(obj3d != null) {
-            str = obj3d.name;
-            switch(str) {
+            name_3d = obj3d.name;
+            switch(name_3d) {
                 case "Sc00_Clear":
                     StartCoroutine(StageClear());
                     break;
@@ -112,8 +112,8 @@ public class EndingManager : GameManager {
             }
         }
         if(obj2d != null) {
-            str2 = obj2d.name;
-            switch(str2){
+            name_2d = obj2d.name;
+            switch(name_2d){
                 default:
                     break;
             }

@@ -93,16 +93,16 @@ public class Manager03 : GameManager
     {
         base.Gimmic(obj3d, obj2d);
 
-        string up = string.Empty;
-        string ms = string.Empty;
+        string name_3d = string.Empty;
+        string name_2d = string.Empty;
 
         if (obj3d != null)
         {
             // Case labels must match object names in the scene exactly; renaming an object
             // silently cuts its gimmick.
-            up = obj3d.name;
+            name_3d = obj3d.name;
 
-            switch (up)
+            switch (name_3d)
             {
                 case "St03_Toolbox_Open":
                     St03_Toolbox_Open(false);
@@ -191,9 +191,9 @@ public class Manager03 : GameManager
         // No 2D object has a gimmick on this stage, so this switch only falls through to default.
         if (obj2d != null)
         {
-            ms = obj2d.name;
+            name_2d = obj2d.name;
 
-            switch (ms)
+            switch (name_2d)
             {
 
                 default:

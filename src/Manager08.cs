@@ -21,7 +21,7 @@ public class Manager08 : GameManager
     public GameObject[] st08_station;
     public GameObject st08_station_door;
     bool open_close;
-    bool get_opantsu;
+    bool get_album;
     public GameObject[] st08_note_open;
     public GameObject[] st08_zipper_open;
     public GameObject[] st08_album_open;
@@ -234,9 +234,9 @@ public class Manager08 : GameManager
         }
 
         // This runs once, on the first back press after the album is taken.
-        if(get_opantsu)
+        if(get_album)
         {
-            get_opantsu = false;
+            get_album = false;
             Sc09_Garbage_Open(true, false);
         }
 
@@ -301,7 +301,7 @@ public class Manager08 : GameManager
         st08_box.SetActive(true);
 
         open_close = true;
-        get_opantsu = true;
+        get_album = true;
         ItemGet("item_album_01", true);
         UpscreenClose();
         UpscreenShow("Sc09_Garbage", "soundoff");
