@@ -35,7 +35,7 @@ public class SoftKeyboard : MonoBehaviour
 
         // Trailing newline, space and full-width space are trimmed from each key text, so a key
         // label ending in whitespace adds only its visible characters.
-        System.String text1 = text.TrimEnd('\n', ' ', '　');//改行文字、空白文字、全角空白文字の削除
+        string trim_text = text.TrimEnd('\n', ' ', '　');//改行文字、空白文字、全角空白文字の削除
 
         if (init_flg)
         {
@@ -43,7 +43,7 @@ public class SoftKeyboard : MonoBehaviour
             input_label.text = string.Empty;
         }
 
-        input_label.text = string.Empty + input_label.text + text1;
+        input_label.text += trim_text;
     }
 
     //ソフトキーボードの決定ボタンのスクリプト

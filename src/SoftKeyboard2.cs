@@ -32,7 +32,7 @@ public class SoftKeyboard2 : MonoBehaviour
 
         // Trailing newline, space and full-width space are trimmed, so the joined label only holds
         // visible characters.
-        System.String text1 = text.TrimEnd('\n', ' ', '　');//改行文字、空白文字、全角空白文字の削除
+        string trim_text = text.TrimEnd('\n', ' ', '　');//改行文字、空白文字、全角空白文字の削除
 
         if (init_flg)
         {
@@ -40,7 +40,7 @@ public class SoftKeyboard2 : MonoBehaviour
             input_label.text = string.Empty;
         }
 
-        input_label.text = string.Empty + input_label.text + text1;
+        input_label.text += trim_text;
     }
 
     //ソフトキーボードの決定ボタンのスクリプト

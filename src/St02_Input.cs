@@ -93,12 +93,10 @@ public class St02_Input : MonoBehaviour {
 			ren.color = change_color [input_num [num]];
 			break;
 		case Mode.Position:
-			Transform trans01 = input_objs [num].transform;
-			trans01.localPosition = change_transform [input_num [num]];
+			input_objs [num].transform.localPosition = change_transform [input_num [num]];
 			break;
 		case Mode.Rotation:
-			Transform trans02 = input_objs [num].transform;
-			trans02.localEulerAngles = change_transform [input_num [num]];
+			input_objs [num].transform.localEulerAngles = change_transform [input_num [num]];
 			break;
 		}
 	}

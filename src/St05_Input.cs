@@ -94,11 +94,7 @@ public class St05_Input : MonoBehaviour
         {
             Transform tf = input_objs[num].transform;
 
-            float _f0 = tf.localPosition.x;
-            float _f1 = change_transform[input_num[num]].y;
-            float _f2 = tf.localPosition.z;
-
-            tf.localPosition = new Vector3(_f0, _f1, _f2);
+            tf.localPosition = new Vector3(tf.localPosition.x, change_transform[input_num[num]].y, tf.localPosition.z);
         }
 
         if (mode == Mode.Rotation)
@@ -130,11 +126,8 @@ public class St05_Input : MonoBehaviour
 
             if (mode == Mode.Position)
             {
-                float _f0 = input_objs[i].transform.localPosition.x;
-                float _f1 = change_transform[input_num[0]].y;
-                float _f2 = input_objs[i].transform.localPosition.z;
-
-                input_objs[i].transform.localPosition = new Vector3(_f0, _f1, _f2);
+                Transform tf = input_objs[i].transform;
+                tf.localPosition = new Vector3(tf.localPosition.x, change_transform[input_num[0]].y, tf.localPosition.z);
 
             }
 

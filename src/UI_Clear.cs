@@ -11,9 +11,6 @@ public class UI_Clear : MonoBehaviour {
 	public GameObject btn_clear;
 
 	public void Init() {
-		int st_num_10 = (GameManager.Instance.stage_num / 10) % 10;
-		int st_num_01 = GameManager.Instance.stage_num % 10;
-
 		// BaseAlpha
 		bases.GetComponent<UI2DSprite>().color = new Color (0f, 0f, 0f, 0f);
 
