@@ -56,17 +56,14 @@ public class EndingManager : GameManager {
     /// the opening fades.
     /// </summary>
     protected override IEnumerator Start() {
-        // === [ClearEndFlg,1] ===========================
         PlayerPrefs.SetString("ending_flg", "true");
 
-        // === [Screen,1] ================================
         if(PlayerPrefs.GetString("use_terminal", "smartphone") != "ios_tablet"){
             // iOS tablets keep their current window mode; every other value, including the
             // "smartphone" default, switches to mode 1.
             ChangeWindowMode(1);
         }
 
-        // === [Reset,3] =================================
         item.InitItem();
         screen.InitScreen();
         up_screen.InitUpscreen();
@@ -74,7 +71,6 @@ public class EndingManager : GameManager {
         // move.
         screen.blocker.SetActive(true);
 
-        // === [Start,4] =================================
         // --- startlocation ---
         LocationMove(""+start_location);
 
@@ -486,7 +482,6 @@ public class EndingManager : GameManager {
     /// finished.
     /// </summary>
     private IEnumerator ResultShow() {
-        // === [ClearEndFlg,3] ===========================
         PlayerPrefs.SetString("CheckEnding", "true");
 
         result_obj.SetActive(true);
